@@ -4,7 +4,7 @@ cd "$(dirname "$0")/.." || exit 2
 dotnet build -o bin -v q -nologo || exit 1
 log=$(mktemp)
 python3 stubs/sqlserver.py stubs/his.sql > "$log" &
-trap 'kill $!' EXIT
+trap 'kill $!; rm -f "$log"' EXIT
 for i in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.2; done
 pass=0 fail=0
 check() { if [ "$2" = "$3" ]; then pass=$((pass + 1)); else fail=$((fail + 1)); echo "FAIL: $1: got '$2', wanted '$3'"; fi; }
